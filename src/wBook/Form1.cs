@@ -135,7 +135,7 @@ namespace wBook
 			#region 读取文本到列表
 			//--------------------------------------------------
 			//读取当前文件，通过获得当前进程要执行的文件名
-			string refdir = Assembly.GetExecutingAssembly().GetName().CodeBase;
+			string refdir = Assembly.GetExecutingAssembly().Location;
 			//获得文本书内容的信息
 			fs = new FileStream(refdir,FileMode.Open,FileAccess.Read);
 			//读取文本
@@ -183,11 +183,11 @@ namespace wBook
 			// directory. For example, wBook.exe gives wBook.
 			strDir = Path.GetFileName(strFileName);
 			strDir = strDir.Substring(0,strDir.LastIndexOf("."));
-			if(!Directory.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+			if(!Directory.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
 				+ "\\"+strDir))
 			{
 				//创建文件夹
-				Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+				Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
 					+ "\\"+strDir);
 			}
 		}

@@ -107,10 +107,10 @@ namespace wBook
 		private void FormOpenText_Load(object sender, System.EventArgs e)
 		{
 			int i=1;
-			while(File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+			while(File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
 				+ "\\" +strDir+"\\" + i))
 			{
-				FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+ "\\" +strDir+ "\\" + i,
+				FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ "\\" +strDir+ "\\" + i,
 					FileMode.Open,FileAccess.Read);
 				StreamReader sr = new StreamReader(fs);
 
@@ -128,7 +128,7 @@ namespace wBook
 			// List index 0 maps to file 1. This only holds while the files are numbered without
 			// gaps.
 			int i = this.OpenTextlistBox.SelectedIndex+1;
-			FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+ "\\" +strDir+ "\\" + i,
+			FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ "\\" +strDir+ "\\" + i,
 				FileMode.Open,FileAccess.Read);
 			StreamReader sr = new StreamReader(fs);
 
@@ -151,18 +151,18 @@ namespace wBook
 				return;
 			int i = this.OpenTextlistBox.SelectedIndex+1;
 			this.OpenTextlistBox.Items.RemoveAt(this.OpenTextlistBox.SelectedIndex);
-			File.Delete(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+
+			File.Delete(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+
 				"\\"+strDir+"\\"+i);
 
 			// Every later file i+1 is renamed to i, so the numbering stays contiguous and matches
 			// the list indexes. Example: deleting 2 out of 1..4 moves 3 to 2 and 4 to 3.
-			while(File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+
+			while(File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+
 				"\\"+strDir+"\\"+(i+1)))
 			{
 				File.Move(
-					System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+					System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
 					+ "\\"+strDir+"\\"+(i+1),
-					System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)
+					System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
 					+"\\"+strDir+"\\"+i);
 				i+=1;
 			}

@@ -221,7 +221,7 @@ namespace wBook
 		private void menuItemcon_Click(object sender, System.EventArgs e)
 		{
 			//打开记录文件
-			FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+ "\\" +mainForm.strDir+
+			FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ "\\" +mainForm.strDir+
 				"\\"+"con.txt",FileMode.Open,FileAccess.Read);
 			StreamReader sr = new StreamReader(fs);
 			string str = sr.ReadLine();

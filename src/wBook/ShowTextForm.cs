@@ -41,7 +41,7 @@ namespace wBook
 		/// <summary>
 		/// 所有配檔案
 		/// </summary>
-		private IniFile ini = new IniFile(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+ 
+		private IniFile ini = new IniFile(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ 
 			"\\key.ini");
 
 		/// <summary>
@@ -187,7 +187,7 @@ namespace wBook
 		/// </summary>
 		private void ShowTextForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			StreamWriter sPositon = File.CreateText(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+ "\\"
+			StreamWriter sPositon = File.CreateText(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ "\\"
 				+ListForm.mainForm.strDir+"\\"+"con.txt");
 			
 			if(this.ReadBar == 0)
@@ -305,10 +305,10 @@ namespace wBook
 				{
 					i = i+1;
 				}
-				while(File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+
+				while(File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+
 					"\\"+this.ListForm.mainForm.strDir+"\\"+i));
 
-				sr = File.CreateText(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+
+				sr = File.CreateText(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+
 					"\\"+this.ListForm.mainForm.strDir+"\\"+i);
 				sr.Write(this.ShowBooktextBox.SelectedText);
 				sr.Close();
