@@ -167,10 +167,9 @@ namespace wBook
 			else
 			{
 				index = BooklistBox.SelectedIndex; //记录当前章节
-				// The new reader continues from the shared stream's position. Chapters are counted
-				// by lines starting with "§", and reaching the selected one stops the scan so
-				// reading starts there.
-				mainForm.sr = new StreamReader(mainForm.fs,Encoding.Default);
+				// The shared reader stands just past the index. Chapters are counted by lines
+				// starting with "§", and reaching the selected one stops the scan so reading
+				// starts there.
 				string readstr = mainForm.sr.ReadLine(); //读取目录
 
 				// Empty and one-character lines become three spaces, so Substring(0,1) below

@@ -165,10 +165,10 @@ namespace wBook
 			this.ReadtrackBar.Width = this.Width - 10;
 			this.ReadtrackBar.Height = 15;
 
-			// The maximum is the stored length of the current chapter. ReadBar must not exceed it,
+			// The maximum is the stored length of the current chapter. ReadBar is kept within it,
 			// since a value above Maximum throws.
 			this.ReadtrackBar.Maximum = Int32.Parse(ListForm.list[ListForm.index].ToString());
-			this.ReadtrackBar.Value = ReadBar;
+			this.ReadtrackBar.Value = Math.Min(ReadBar,this.ReadtrackBar.Maximum);
 			string str = "";
 			while(str.Length<ListForm.nWordNum)
 			{
@@ -285,12 +285,12 @@ namespace wBook
 			this.ShowBooktextBox.Text = str;
 			this.ReadtrackBar.Maximum =  Int32.Parse(ListForm.list[ListForm.index].ToString());
 
-			// Floored at 0 to keep the bar value valid.
+			// Floored at 0, and the bar kept within Maximum, to keep the bar value valid.
 			if(this.nWord - ListForm.nWordNum >= 0)
 				this.nWord = this.nWord - ListForm.nWordNum;
 			else
 				this.nWord = 0;
-			this.ReadtrackBar.Value = this.nWord;
+			this.ReadtrackBar.Value = Math.Min(this.nWord,this.ReadtrackBar.Maximum);
 		}
 
 		private void menuItemSaveTex_Click(object sender, System.EventArgs e)
