@@ -205,6 +205,7 @@ namespace wBook
 					{
 						ShowListForm showlist = new ShowListForm(this);
 						showlist.ShowDialog();
+						this.Close();
 						return ;
 					}
 				}
@@ -218,6 +219,7 @@ namespace wBook
 			{
 				ShowListForm showlist = new ShowListForm(this);
 				showlist.ShowDialog();
+				this.Close();
 			}
 		}
 	}

@@ -207,8 +207,9 @@ namespace wBook
 
 		private void ShowListForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// Ends the application, not just this dialog.
-			Application.Exit();
+			// Ends the application, not just this dialog: Form1 closes once ShowDialog returns.
+			// Under Mono, Application.Exit here raised this event again without end, and its quit
+			// never reached the loop of Program.Main.
 		}
 
 		private void OpenmenuItem_Click(object sender, System.EventArgs e)
