@@ -220,7 +220,8 @@ public class JobTests
 		Assert.True(form.IsDisposed);
 	}
 
-	// Reading faults: each case threw or opened nothing before its mend.
+	// The progress bar past the chapter's stored length: both threw before their mend. The chapter
+	// scan's mend is the read test's picks of chapters 1 and 2.
 
 	[Fact]
 	public void ContinueAfterReadingAChapterToItsEndKeepsTheBarWithinTheChapter()
