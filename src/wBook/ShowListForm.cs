@@ -149,7 +149,7 @@ namespace wBook
 				str = mainForm.sr.ReadLine();
 			}
 
-			// Saved as the first field of con.txt.
+			// The reader sets it again to each page it shows, the first field of con.txt.
 			nPos = mainForm.sr.BaseStream.Position;
 		}
 
@@ -158,9 +158,12 @@ namespace wBook
 		private void menuItem1_Click(object sender, System.EventArgs e)
 		{
 			int i = 0;
+			if(BooklistBox.SelectedIndex < 0)
+				return;
 			// Entry 0 opens the reader at the current stream position without scanning.
 			if(BooklistBox.SelectedIndex == 0) //打开封面
 			{
+				index = 0;
 				ShowTextForm shtf = new ShowTextForm(this,0);
 				shtf.ShowDialog();
 			}
@@ -221,6 +224,9 @@ namespace wBook
 		private void menuItemcon_Click(object sender, System.EventArgs e)
 		{
 			//打开记录文件
+			if(!File.Exists(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ "\\" +mainForm.strDir+
+				"\\"+"con.txt"))
+				return;
 			FileStream fs = new FileStream(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+ "\\" +mainForm.strDir+
 				"\\"+"con.txt",FileMode.Open,FileAccess.Read);
 			StreamReader sr = new StreamReader(fs);

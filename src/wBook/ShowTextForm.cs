@@ -149,6 +149,18 @@ namespace wBook
 		}
 
 		/// <summary>
+		/// Where the shared reader stands in the book. The reader reads ahead, so the stream stands
+		/// past it: the place is found from the bytes of the text left to read, and the reader starts
+		/// again there, with the stream at the same place.
+		/// </summary>
+		private long ReaderPosition()
+		{
+			string rest = ListForm.mainForm.sr.ReadToEnd();
+			ListForm.mainForm.sr = new StreamReader(ListForm.mainForm.fs,Encoding.Default);
+			return ListForm.mainForm.sr.BaseStream.Seek(-Encoding.Default.GetByteCount(rest),System.IO.SeekOrigin.End);
+		}
+
+		/// <summary>
 		/// A page is whole lines read until it holds at least nWordNum characters, so a page can
 		/// overrun by up to one line. Progress starts at ReadBar, which is the saved count when
 		/// continuing and 0 otherwise.
@@ -169,6 +181,8 @@ namespace wBook
 			// since a value above Maximum throws.
 			this.ReadtrackBar.Maximum = Int32.Parse(ListForm.list[ListForm.index].ToString());
 			this.ReadtrackBar.Value = Math.Min(ReadBar,this.ReadtrackBar.Maximum);
+			// Taken before reading, as in menuItemNext_Click, so con.txt points at this page.
+			ListForm.nPos = ReaderPosition();
 			string str = "";
 			while(str.Length<ListForm.nWordNum)
 			{
@@ -229,7 +243,7 @@ namespace wBook
 			string str="";
 			string strfolow = "";
 			// Taken before reading, so con.txt points at the start of the page being shown.
-			this.ListForm.nPos = ListForm.mainForm.sr.BaseStream.Position;
+			this.ListForm.nPos = ReaderPosition();
 			while(str.Length<ListForm.nWordNum)
 			{
 				strfolow = ListForm.mainForm.sr.ReadLine();
@@ -269,8 +283,9 @@ namespace wBook
 
 		private void menuItemPre_Click(object sender, System.EventArgs e)
 		{
+			ReaderPosition();
 			this.ListForm.mainForm.sr = new StreamReader(this.ListForm.mainForm.fs,Encoding.Default);
-			// Steps back nWordNum * 4 bytes from the stream position as an estimate of one page. A
+			// Steps back nWordNum * 4 bytes from where the reader stood as an estimate of one page. A
 			// target before offset 0 makes Seek throw.
 			this.ListForm.mainForm.sr.BaseStream.Seek(
 				this.ListForm.mainForm.sr.BaseStream.Position - this.ListForm.nWordNum * 4

@@ -76,6 +76,8 @@ public class JobTests
 	{
 		string cover = null, first = null, second = null;
 		Read(Book, Enter(),
+			// With no entry picked nothing opens, and the reader is left where it was.
+			Pick(-1),
 			Pick(0), On<ShowTextForm>(f => { cover = Text(f); f.Close(); }),
 			Pick(1), On<ShowTextForm>(f => { first = Text(f); f.Close(); }),
 			Pick(2), On<ShowTextForm>(f => { second = Text(f); f.Close(); }),
@@ -125,6 +127,8 @@ public class JobTests
 			On<ShowListForm>(f => f.Close()));
 		Assert.Equal(94 - 40, bar);
 		Assert.True(page.Length >= 40);
+		// Stepped back from the end of the page shown, not from where the reader's read-ahead ended.
+		Assert.Contains("屋里没有人。", page);
 	}
 
 	[Fact]
@@ -162,18 +166,39 @@ public class JobTests
 	public void BookmarkOnCloseAndContinueReading()
 	{
 		int continued = 0;
-		string mark = null;
-		Read(Book, Enter(), Pick(1),
+		string con = Path.Combine(Dir, "con.txt");
+		string mark = null, first = null, kept = null, page = null, again = null;
+		Read(Book, Enter(),
+			// With no bookmark yet, continue reading opens nothing.
+			On<ShowListForm>(f => f.Menu.MenuItems[2].PerformClick()),
+			Pick(1),
 			On<ShowTextForm>(f => f.Close()),
 			On<ShowListForm>(f =>
 			{
-				mark = File.ReadAllText(Path.Combine(Dir, "con.txt")).Trim();
+				mark = File.ReadAllText(con).Trim();
 				f.Menu.MenuItems[2].PerformClick();
 			}),
-			On<ShowTextForm>(f => { continued = Bar(f); f.Close(); }),
-			On<ShowListForm>(f => f.Close()));
+			On<ShowTextForm>(f =>
+			{
+				continued = Bar(f);
+				first = Text(f);
+				f.Menu.MenuItems[0].PerformClick();
+				f.Close();
+			}),
+			On<ShowListForm>(f => { kept = File.ReadAllText(con); f.Close(); }));
 		Assert.Equal(new[] { "40", "1", "69" }, mark.Split('~').Skip(1));
 		Assert.Equal(69, continued);
+		Assert.StartsWith("清早出门，", first);
+
+		// Opened again, the book goes on from the page it was closed on, and keeps that place
+		// when the reader is closed with no page turned.
+		Read(Book,
+			On<Form1>(f => { File.WriteAllText(con, kept); ClickForm(f); }),
+			On<ShowListForm>(f => f.Menu.MenuItems[2].PerformClick()),
+			On<ShowTextForm>(f => { page = Text(f); f.Close(); }),
+			On<ShowListForm>(f => { again = File.ReadAllText(con); f.Close(); }));
+		Assert.StartsWith("我在屋前的石头上坐下，", page);
+		Assert.Equal(kept.Split('~')[0], again.Split('~')[0]);
 	}
 
 	[Fact]
