@@ -135,9 +135,9 @@ namespace wBook
 			#region 读取文本到列表
 			//--------------------------------------------------
 			//读取当前文件，通过获得当前进程要执行的文件名
-			string refdir = Assembly.GetExecutingAssembly().Location;
+			string strFileName = Assembly.GetExecutingAssembly().Location;
 			//获得文本书内容的信息
-			fs = new FileStream(refdir,FileMode.Open,FileAccess.Read);
+			fs = new FileStream(strFileName,FileMode.Open,FileAccess.Read);
 			//读取文本
 			sr  = new StreamReader(fs,Encoding.Default);
 			//定位到文本信息储存地
@@ -178,7 +178,6 @@ namespace wBook
 			}
 			#endregion 读取文本到列表
 
-			string strFileName = refdir;
 			// The passage folder is the executable's name without its extension, in the same
 			// directory. For example, wBook.exe gives wBook.
 			strDir = Path.GetFileName(strFileName);
