@@ -177,14 +177,13 @@ namespace wBook
 
 				// Empty and one-character lines become three spaces, so Substring(0,1) below
 				// always has a character.
-				if(readstr == null || readstr.Length == 1 ||readstr == "" ||readstr == " " || readstr.Length == 1)
+				if(readstr == null || readstr.Length == 1 ||readstr == "" ||readstr == " ")
 					readstr = "   ";
 
 				while(!mainForm.sr.EndOfStream)
 				{
 					readstr = mainForm.sr.ReadLine();
-					if(readstr == null || readstr.Length == 1 ||readstr == "" ||readstr == " "
-						|| readstr.Length == 1)
+					if(readstr == null || readstr.Length == 1 ||readstr == "" ||readstr == " ")
 						readstr = "   ";
 					// The file's last line is never counted as a chapter heading.
 					if(mainForm.sr.EndOfStream)

@@ -259,7 +259,6 @@ namespace wBook
 					this.iMark = nWord;
 					nWord = nWord + str.Length;
 					this.ReadtrackBar.Maximum = Int32.Parse(ListForm.list[ListForm.index].ToString());
-					this.ReadtrackBar.Maximum = Int32.Parse(ListForm.list[ListForm.index].ToString());
 					// Clamped because a value above Maximum throws.
 					if(this.nWord<=ReadtrackBar.Maximum)
 						this.ReadtrackBar.Value = this.nWord;
