@@ -236,24 +236,24 @@ namespace wBook
 			// con.txt holds one line "position~pageSize~chapter~count" written when the reader
 			// closes. Example: "1200~300~2~650" seeks to 1200, uses 300-character pages, selects
 			// chapter 2 and starts the bar at 650.
-			int num1 = str.IndexOf("~");
-			string str1 = str.Substring(num1+1,str.Length-num1-1);
+			int nPosEnd = str.IndexOf("~");
+			string strFromWordNum = str.Substring(nPosEnd+1,str.Length-nPosEnd-1);
 
-			int num2 = str1.IndexOf("~");
-			string str2 = str1.Substring(num2+1,str1.Length-num2-1);
-			int num3 = str2.IndexOf("~");
+			int nWordNumEnd = strFromWordNum.IndexOf("~");
+			string strFromIndex = strFromWordNum.Substring(nWordNumEnd+1,strFromWordNum.Length-nWordNumEnd-1);
+			int nIndexEnd = strFromIndex.IndexOf("~");
 
 
-			index = Int32.Parse(str2.Substring(0,num3));
+			index = Int32.Parse(strFromIndex.Substring(0,nIndexEnd));
 
-			nWordNum = Int32.Parse(str1.Substring(0,num2));
+			nWordNum = Int32.Parse(strFromWordNum.Substring(0,nWordNumEnd));
 
 
 			//定位到文章开始
 			mainForm.sr = new StreamReader(mainForm.fs,Encoding.Default);
-			mainForm.sr.BaseStream.Seek(Int32.Parse(str.Substring(0,num1)),System.IO.SeekOrigin.Begin);
+			mainForm.sr.BaseStream.Seek(Int32.Parse(str.Substring(0,nPosEnd)),System.IO.SeekOrigin.Begin);
 
-			ShowTextForm shtf = new ShowTextForm(this,Int32.Parse(str2.Substring(num3+1,str2.Length-num3-1)));
+			ShowTextForm shtf = new ShowTextForm(this,Int32.Parse(strFromIndex.Substring(nIndexEnd+1,strFromIndex.Length-nIndexEnd-1)));
 			shtf.ShowDialog();
 		}
 	}
