@@ -283,7 +283,6 @@ namespace wBook
 		private void menuItemPre_Click(object sender, System.EventArgs e)
 		{
 			ReaderPosition();
-			this.ListForm.mainForm.sr = new StreamReader(this.ListForm.mainForm.fs,Encoding.Default);
 			// Steps back nWordNum * 4 bytes from where the reader stood as an estimate of one page. A
 			// target before offset 0 makes Seek throw.
 			this.ListForm.mainForm.sr.BaseStream.Seek(
